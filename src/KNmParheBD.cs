@@ -311,7 +311,7 @@ namespace KNmParheBD
 
                 p_data_out = 0;
                 p_txtError = e.Message;
-                return 0;
+                return 1;
             }
             catch (Exception e)
             {

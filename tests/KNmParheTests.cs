@@ -1,5 +1,9 @@
 using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.InteropServices;
+using System.ServiceModel;
 using Xunit;
 namespace KNmParheBD.Tests
 {
@@ -48,6 +52,13 @@ namespace KNmParheBD.Tests
             Assert.Equal(new object[] { "ana" }, (object[])pDataOUT);
             Assert.Equal(1, pParhe.ProgramLogin(new object[] { "" }, out pDataOUT, out pStError));
             Assert.Equal("El usuario es requerido", pStError);
+            // un servidor que no responde: el ingreso vence y no se da por bueno
+            TcpListener pMudo = new TcpListener(IPAddress.Loopback, 0);
+            pMudo.Start();
+            pParhe = Conectar(((IPEndPoint)pMudo.LocalEndpoint).Port);
+            ((IContextChannel)typeof(KNmParhe).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pParhe)).OperationTimeout = TimeSpan.FromSeconds(1);
+            Assert.NotEqual(0, pParhe.ProgramLogin(new object[] { "ana" }, out pDataOUT, out pStError));
+            pMudo.Stop();
         }
 
         [Fact]
