@@ -290,9 +290,9 @@ namespace KNmParheBD
                 g_data_in = p_data_in;
                 object[] objData = (object[])p_data_in;
                 object[] pobjDataOUT;
-                int x = this.com.ProgramLogin(objData, out pobjDataOUT, out p_txtError);
+                int pintResult = this.com.ProgramLogin(objData, out pobjDataOUT, out p_txtError);
                 p_data_out = pobjDataOUT;
-                return x;
+                return pintResult;
             }
             catch (FaultException e)
             {
