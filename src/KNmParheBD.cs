@@ -11,7 +11,7 @@ namespace KNmParheBD
     [ComVisible(true)]
     public interface IKNmParhe
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStServicio);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         System.DateTime BuscarFechaServidor();
@@ -27,7 +27,7 @@ namespace KNmParheBD
         private KNmParheBD.ServiceReference.IKNmParheWCF com;
         object g_data_in, g_data_out;
         string g_Txterror;
-        string g_valueA, g_valueB;
+        string g_servidor, g_servicio;
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -539,7 +539,7 @@ namespace KNmParheBD
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_servicio);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) != 0)
             {
                 throw new COMException(g_Txterror);
@@ -547,10 +547,10 @@ namespace KNmParheBD
         }
 
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStServicio)
         {
-            g_valueA = valueA; g_valueB = valueB;
-            com = (new ServiceWrapper<IKNmParheWCF>(valueA, valueB)).Channel;
+            g_servidor = pStServidor; g_servicio = pStServicio;
+            com = new ServiceWrapper<IKNmParheWCF>(pStServidor, pStServicio).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
