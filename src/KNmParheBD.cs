@@ -3,8 +3,6 @@ using System.Runtime.InteropServices;
 using KactusDiscovery;
 using KNmParheBD.ServiceReference;
 using System.ServiceModel;
-using System.Collections.Generic;
-using System.Linq;
 namespace KNmParheBD
 {
     [Guid("A76ECE05-6E34-4F6C-B40C-8EFC902CAB27")]
@@ -31,14 +29,12 @@ namespace KNmParheBD
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
-            int pintErrrorCount = 0;
             object objDelta;
 
 
             try
             {
-                objDelta = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out pintErrrorCount, ref OwnerData);
-                ErrorCount = pintErrrorCount;
+                objDelta = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 if (objDelta == null)
                 {
                     return DBNull.Value;
@@ -57,8 +53,7 @@ namespace KNmParheBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                objDelta = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out pintErrrorCount, ref OwnerData);
-                ErrorCount = pintErrrorCount;
+                objDelta = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 if (objDelta == null)
                 {
                     return DBNull.Value;
@@ -95,16 +90,13 @@ namespace KNmParheBD
             }
             object[] objParams;
             // validacion que evita un error al momento de consultar cuando el parametro es NULL
-            List<object> inObjectArray;
             if (Params is object[] && !(Params is DBNull))
             {
                 objParams = (object[])Params;
             }
             else
             {
-                inObjectArray = new List<object>();
-                inObjectArray.Add(Params);
-                objParams = inObjectArray.ToArray();
+                objParams = new object[] { Params };
 
             }
 
@@ -150,9 +142,7 @@ namespace KNmParheBD
             else
             {
 
-                var inObjectArray = new List<object>();
-                inObjectArray.Add("");
-                objData = inObjectArray.ToArray();
+                objData = new object[] { "" };
             }
             try
             {
@@ -324,9 +314,7 @@ namespace KNmParheBD
             object[] pdataIN;
             if (pDataIN is System.DBNull)
             {
-                var inObjectArray = new List<object>();
-                inObjectArray.Add("");
-                pdataIN = inObjectArray.ToArray();
+                pdataIN = new object[] { "" };
             }
             else
             {
@@ -452,8 +440,7 @@ namespace KNmParheBD
             try
             {
                 object[] pobjDataIN = (object[])pDataIN;
-                int pintResult = this.com.GenerarRMT(pobjDataIN);
-                return pintResult;
+                return this.com.GenerarRMT(pobjDataIN);
             }
             catch (FaultException e)
             {
@@ -564,13 +551,13 @@ namespace KNmParheBD
         {
             if (com != null)
             {
-                if (((IClientChannel)(com)).State == CommunicationState.Faulted)
+                if (((IClientChannel)com).State == CommunicationState.Faulted)
                 {
-                    ((IClientChannel)(com)).Abort();
+                    ((IClientChannel)com).Abort();
                 }
                 else
                 {
-                    ((ICommunicationObject)((IClientChannel)(com))).Close();
+                    ((IClientChannel)com).Close();
                 }
             }
         }
